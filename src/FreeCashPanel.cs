@@ -190,10 +190,8 @@ public class FreeCashPanel : MonoBehaviour {
 			if(rewardTime>0)
 			{
 				rewardTime-=Time.deltaTime;
-				// Only hours, minutes and seconds are shown, so a countdown of a day or more drops
-				// the days.
 				TimeSpan ts=TimeSpan.FromSeconds(rewardTime);
-				FreeCashTimeTxt.text="Collect In:\n"+string.Format("{0:D2}h {1:D2}m {2:D2}s", ts.Hours,ts.Minutes,ts.Seconds);
+				FreeCashTimeTxt.text="Collect In:\n"+string.Format("{0:D2}h {1:D2}m {2:D2}s", (int)ts.TotalHours,ts.Minutes,ts.Seconds);
 			}
 			else
 			{
@@ -231,8 +229,8 @@ public class FreeCashPanel : MonoBehaviour {
 				}
 				else if(name.Equals("TimerRewardPanel_No_Timer"))
 				{
-					// The "30m 00s" text is fixed and does not follow TimeInSecondsToRewardAfter.
-					tempMsg="Congratulations!\n You have earned "+TimerReward.ToString()+" "+RewardType.ToString()+"\nCome back in: \n 30m 00s";
+					TimeSpan ts=TimeSpan.FromSeconds(TimeInSecondsToRewardAfter);
+					tempMsg="Congratulations!\n You have earned "+TimerReward.ToString()+" "+RewardType.ToString()+"\nCome back in: \n "+string.Format("{0:D2}h {1:D2}m {2:D2}s", (int)ts.TotalHours,ts.Minutes,ts.Seconds);
 				}
 				else if(name.Equals("MainPanel"))
 				{

@@ -61,6 +61,10 @@ public class HostageControll : MonoBehaviour
 		PlayerWeaponsComponent = Camera.main.transform.transform.GetComponent<CameraControl>().weaponObj.GetComponentInChildren<PlayerWeapons>();
 		myTransform = transform;
 		audiosource=GetComponent<AudioSource>();
+		if(hostageType==HostageType.Run)
+		{
+			ChangePoints();
+		}
 	}
 
 	void ChangePoints()
@@ -96,6 +100,7 @@ public class HostageControll : MonoBehaviour
 
 		if(hostageType==HostageType.Run)
 		{
+			Patrolling();
 		}
 
 		// isdead guards the death sound so it plays on one frame only, not every frame checkdeath
