@@ -323,7 +323,7 @@ namespace UnityEngine
 
 		internal static void Schedule(float delay, Component owner, Action action)
 		{
-			timers.Add(new Timer { due = time + delay, owner = owner, action = action });
+			Resume(new Timer { owner = owner, action = action }, delay);
 		}
 
 		internal static void Start(Component owner, IEnumerator routine, string name)

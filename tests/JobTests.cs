@@ -93,6 +93,12 @@ public class JobTests
 		Send(level.PatrolCar, "damageHit", 40);
 		Send(level.PatrolCar, "damageHit", 40);
 		Assert.Equal(1, level.Game.enemiesKilled);
+		AssertPatrolCarBlownUp();
+	}
+
+	/// <summary>The blow-up of jobs 4 and 5: agent off, particle made, thrown up, removed 2 s later.</summary>
+	void AssertPatrolCarBlownUp()
+	{
 		Assert.False(level.PatrolCar.GetComponent<NavMeshAgent>().enabled);
 		Assert.NotNull(Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.gameObject.name == "DestroyParticle(Clone)"));
 		Assert.Equal(2, level.PatrolCar.GetComponent<Rigidbody>().velocity.y, 3);
@@ -114,10 +120,7 @@ public class JobTests
 	{
 		Host.PressKey(KeyCode.RightControl);
 		level.Wait(0.02f);
-		Assert.False(level.PatrolCar.GetComponent<NavMeshAgent>().enabled);
-		Assert.Equal(2, level.PatrolCar.GetComponent<Rigidbody>().velocity.y, 3);
-		level.Wait(2.1f);
-		Assert.False(level.PatrolCar);
+		AssertPatrolCarBlownUp();
 	}
 
 	[Fact]
