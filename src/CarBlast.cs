@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 /// <summary>
@@ -82,14 +83,15 @@ public class CarBlast : MonoBehaviour {
 	void BlastForce()
 	{
 		
-		// Only colliders on the layer mask are affected; hits under one agent repeat the push and
-		// damage for that agent.
+		// Only colliders on the layer mask are affected; an agent with several colliders is pushed
+		// and damaged once.
 		Collider[] colliders = Physics.OverlapSphere(transform.position,blastRadius,layer);
+		HashSet<NavMeshAgent> thrownAgents=new HashSet<NavMeshAgent>();
 		foreach(Collider col in colliders)
 		{
 			
 			// Agents are turned off so the added Rigidbody, not the NavMeshAgent, moves the body.
-			if(col.gameObject.GetComponentInParent<NavMeshAgent>())
+			if(col.gameObject.GetComponentInParent<NavMeshAgent>() && thrownAgents.Add(col.gameObject.GetComponentInParent<NavMeshAgent>()))
 			{
 				NavMeshAgent _agent=col.gameObject.GetComponentInParent<NavMeshAgent>();
 				_agent.enabled=false;

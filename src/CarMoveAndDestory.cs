@@ -45,8 +45,9 @@ public class CarMoveAndDestory: MonoBehaviour {
 	void Update () {
 		if(agent.enabled && moveOnPath)
 		{
-			// Advances to the next waypoint once within stoppingDistance plus one unit.
-			if(agent.remainingDistance<agent.stoppingDistance+1)
+			// Advances to the next waypoint once within stoppingDistance plus one unit of a computed
+			// path; remainingDistance still reads the old path while the new one is pending.
+			if(!agent.pathPending && agent.remainingDistance<agent.stoppingDistance+1)
 			{
 				print("next");
 				moveOnPath=false;

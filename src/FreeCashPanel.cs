@@ -109,6 +109,7 @@ public class FreeCashPanel : MonoBehaviour {
 			// Restarts the full countdown; the value is read straight back so Update counts it
 			// down this session.
 			PlayerPrefs.SetFloat("RewardTimer",TimeInSecondsToRewardAfter);
+			PlayerPrefs.SetString("LastGameTime",(System.DateTime.Now.ToBinary()).ToString());
 			
 			rewardTime=PlayerPrefs.GetFloat("RewardTimer");
 
@@ -130,7 +131,7 @@ public class FreeCashPanel : MonoBehaviour {
 		if(!PlayerPrefs.HasKey("RewardTimer"))
 		{
 			
-			PlayerPrefs.SetFloat("RewardTimer",TimeInSecondsToRewardAfter);
+			PlayerPrefs.SetFloat("RewardTimer",0);
 			canCollectReward=true;
 			rewardTime=0;
 			FreeCashTimeTxt.text="Collect!\n"+TimerReward.ToString()+" "+RewardType.ToString();
@@ -166,8 +167,8 @@ public class FreeCashPanel : MonoBehaviour {
 				FreeCashTimeTxt.text="Collect!\n"+TimerReward.ToString()+" "+RewardType.ToString();
 			}
 		}
-		// Written only on first run; later saves happen in ClosePanel while the timer is still
-		// running.
+		// Written only on first run; later saves happen on collecting and in ClosePanel while the
+		// timer is still running.
 		if(!PlayerPrefs.HasKey("LastGameTime"))
 		{
 			PlayerPrefs.SetString("LastGameTime",(System.DateTime.Now.ToBinary()).ToString());

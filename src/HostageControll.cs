@@ -136,7 +136,7 @@ public class HostageControll : MonoBehaviour
 	{
 		if(hostageType==HostageType.Run)
 		{
-			Vector3 newVec = curWayPoint.position;
+			Vector3 newVec = (isAttacked && curWayPointAttack ? curWayPointAttack : curWayPoint).position;
 			var distAmt = Vector3.Distance(newVec, myTransform.position);
 			if (distAmt < pickNextDestDist && !isNextPointAssigned)
 			{
@@ -146,7 +146,7 @@ public class HostageControll : MonoBehaviour
 			
 			if (isNextPointAssigned)
 			{
-				waypointNumber = Patrolwaypoint.wayPoints.IndexOf(curWayPoint);
+				waypointNumber = isAttacked ? AttackWaypoint.wayPoints.IndexOf(curWayPointAttack) : Patrolwaypoint.wayPoints.IndexOf(curWayPoint);
 				if (distAmt < pickNextDestDist)
 				{
 					isNextPointAssigned = false;
@@ -187,14 +187,12 @@ public class HostageControll : MonoBehaviour
 			agent.speed = 0;
 		}
 		yield return new WaitForSeconds(WaitonTarget);
-		// Always travels to curWayPoint, even when the attack branch picked a new
-		// curWayPointAttack.
-		TravelToPoint(curWayPoint.position);
+		TravelToPoint((isAttacked && curWayPointAttack ? curWayPointAttack : curWayPoint).position);
 	}
 	
 	/// <summary>
 	/// Ping-pongs along the list: forward to the end, then backward to index 0, e.g. 0,1,2,1,0,1.
-	/// Needs at least two waypoints, or the index goes out of range.
+	/// A single waypoint is kept; index -1 (no attack waypoint yet) starts at index 0.
 	/// </summary>
 	Transform PickNextWaypoint(WaypointGroup waypoints, Transform currentWaypoint, int curWaypointNumber)
 	{
@@ -206,7 +204,7 @@ public class HostageControll : MonoBehaviour
 				
 				newWaypoint = waypoints.wayPoints[curWaypointNumber + 1];
 			}
-			else
+			else if (curWaypointNumber > 0)
 			{
 				newWaypoint = waypoints.wayPoints[curWaypointNumber - 1];
 				countBackwards = true;
@@ -214,7 +212,7 @@ public class HostageControll : MonoBehaviour
 		}
 		else
 		{
-			if (curWaypointNumber != 0)
+			if (curWaypointNumber > 0)
 			{
 				newWaypoint = waypoints.wayPoints[curWaypointNumber - 1];
 				

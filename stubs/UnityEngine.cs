@@ -544,6 +544,12 @@ namespace UnityEngine
 			get { return destination == null ? 0 : Vector3.Distance(transform.position, destination.Value); }
 		}
 
+		/// <summary>Straight paths are ready as soon as they are set, so none is ever pending.</summary>
+		public bool pathPending
+		{
+			get { return false; }
+		}
+
 		public void SetDestination(Vector3 target)
 		{
 			destination = target;

@@ -159,6 +159,7 @@ public class JobTests
 	[Fact]
 	public void Job8_CollectTimerRewardWithAChangedSetting()
 	{
+		SaveCountdown(0, 5000);
 		level.FreeCash.TimeInSecondsToRewardAfter = 90000;
 		level.Wait(0.1f);
 		Send(level.FreeCash, "CollectTimerReward");
@@ -171,6 +172,9 @@ public class JobTests
 		Assert.Equal(100, PlayerPrefs.GetInt("Cash"));
 		Assert.True(Panel("TimerRewardPanel_timer_running").gameObject.activeSelf);
 		Assert.False(Panel("TimerRewardPanel_No_Timer").gameObject.activeSelf);
+		level = new Level();
+		level.Wait(0.1f);
+		Assert.StartsWith("Collect In:\n24h 59m", level.FreeCash.FreeCashTimeTxt.text);
 	}
 
 	[Fact]
@@ -236,17 +240,47 @@ public class JobTests
 	[Fact]
 	public void Job13_RunHostagePatrolsBackAndForth()
 	{
+		Assert.Equal(new[] { "Point1", "Point2", "Point3", "Point2", "Point1", "Point2" }, Targets(() => level.Hostage.curWayPoint).Take(6));
+	}
+
+	/// <summary>The waypoints the hostage heads for in turn over the next 10 s.</summary>
+	List<string> Targets(Func<Transform> target)
+	{
 		List<string> targets = new List<string>();
 		for (int i = 0; i < 500; i++)
 		{
 			level.Wait(0.02f);
-			string name = level.Hostage.curWayPoint.gameObject.name;
+			string name = target() ? target().gameObject.name : null;
 			if (targets.LastOrDefault() != name)
 			{
 				targets.Add(name);
 			}
 		}
-		Assert.Equal(new[] { "Point1", "Point2", "Point3", "Point2", "Point1", "Point2" }, targets.Take(6));
+		return targets;
+	}
+
+	[Fact]
+	public void AttackedRunHostageTurnsToItsOwnShorterAttackRoute()
+	{
+		// Attacked on the way back from Point3 to Point2.
+		level.Wait(4.5f);
+		Assert.Equal("Point2", level.Hostage.curWayPoint.gameObject.name);
+		Transform attack1 = new GameObject("Attack1").transform, attack2 = new GameObject("Attack2").transform;
+		attack1.position = new Vector3(-14, 0, 0);
+		attack2.position = new Vector3(-14, 0, 4);
+		level.Hostage.AttackWaypoint = new GameObject("AttackWaypoints").AddComponent<WaypointGroup>();
+		level.Hostage.AttackWaypoint.wayPoints = new List<Transform> { attack1, attack2 };
+		level.Hostage.isAttacked = true;
+		Assert.Equal(new[] { "Attack1", "Attack2", "Attack1", "Attack2" }, Targets(() => level.Hostage.curWayPointAttack).Take(4));
+		Assert.True(level.Hostage.transform.position.x < -13);
+	}
+
+	[Fact]
+	public void RunHostageStaysAtASingleWaypoint()
+	{
+		level.Hostage.Patrolwaypoint.wayPoints.RemoveRange(1, 2);
+		level.Wait(3);
+		Assert.True(Vector3.Distance(level.Hostage.transform.position, level.Hostage.curWayPoint.position) < 1);
 	}
 
 	[Fact]
