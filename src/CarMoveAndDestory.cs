@@ -89,7 +89,7 @@ public class CarMoveAndDestory: MonoBehaviour {
 			gameObject.AddComponent<Rigidbody>();
 		}
 		agent.enabled=false;
-		GameObject particle = Instantiate(destoryParticle, transform.position, destoryParticle.transform.rotation) as GameObject;
+		GameObject particle = Instantiate(destoryParticle, transform.position, destoryParticle.transform.rotation);
 		particle.transform.parent = transform;
 		Rigidbody rb=gameObject.GetComponent<Rigidbody>();
 		if(rb)

@@ -58,7 +58,7 @@ public class HostageControll : MonoBehaviour
 	public bool checkdeath;
 	void Start()
 	{
-		PlayerWeaponsComponent = Camera.main.transform.transform.GetComponent<CameraControl>().weaponObj.GetComponentInChildren<PlayerWeapons>();
+		PlayerWeaponsComponent = Camera.main.transform.GetComponent<CameraControl>().weaponObj.GetComponentInChildren<PlayerWeapons>();
 		myTransform = transform;
 		audiosource=GetComponent<AudioSource>();
 		if(hostageType==HostageType.Run)
