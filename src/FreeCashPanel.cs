@@ -109,7 +109,7 @@ public class FreeCashPanel : MonoBehaviour {
 			// Restarts the full countdown; the value is read straight back so Update counts it
 			// down this session.
 			PlayerPrefs.SetFloat("RewardTimer",TimeInSecondsToRewardAfter);
-			PlayerPrefs.SetString("LastGameTime",(System.DateTime.Now.ToBinary()).ToString());
+			PlayerPrefs.SetString("LastGameTime",DateTime.Now.ToBinary().ToString());
 			
 			rewardTime=PlayerPrefs.GetFloat("RewardTimer");
 
@@ -138,12 +138,10 @@ public class FreeCashPanel : MonoBehaviour {
 		}
 		else
 		{
-			currentDate=System.DateTime.Now;
+			currentDate=DateTime.Now;
 			// Only reached when "RewardTimer" exists; Convert.ToInt64 throws if "LastGameTime" is
 			// missing or not numeric, so both keys must be written together.
-			long temp = Convert.ToInt64(PlayerPrefs.GetString("LastGameTime"));
-			
-			DateTime oldDate = DateTime.FromBinary(temp);
+			DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("LastGameTime")));
 			
 			
 			Difference = currentDate.Subtract(oldDate);
@@ -171,7 +169,7 @@ public class FreeCashPanel : MonoBehaviour {
 		// timer is still running.
 		if(!PlayerPrefs.HasKey("LastGameTime"))
 		{
-			PlayerPrefs.SetString("LastGameTime",(System.DateTime.Now.ToBinary()).ToString());
+			PlayerPrefs.SetString("LastGameTime",DateTime.Now.ToBinary().ToString());
 			
 		}
 		
@@ -265,7 +263,7 @@ public class FreeCashPanel : MonoBehaviour {
 					// next start.
 					if(!canCollectReward)
 					{
-						PlayerPrefs.SetString("LastGameTime",(System.DateTime.Now.ToBinary()).ToString());
+						PlayerPrefs.SetString("LastGameTime",DateTime.Now.ToBinary().ToString());
 						PlayerPrefs.SetFloat("RewardTimer",rewardTime);
 					}
 					// Closing the main panel removes this whole component; the countdown continues
