@@ -112,7 +112,7 @@ public class CarBlast : MonoBehaviour {
 					// Impulse on mass 300, e.g. blastForce 1000 gives about 3.3 units/s along
 					// (0.25,0.75,0.25).
 					rb.AddForce(blastDir*blastForce,ForceMode.Impulse);
-					rb.AddTorque(new Vector3(0.25f,0.75f,0.25f)*blastForce,ForceMode.Impulse);
+					rb.AddTorque(blastDir*blastForce,ForceMode.Impulse);
 
 				}
 
