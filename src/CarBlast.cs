@@ -91,9 +91,9 @@ public class CarBlast : MonoBehaviour {
 		{
 			
 			// Agents are turned off so the added Rigidbody, not the NavMeshAgent, moves the body.
-			if(col.gameObject.GetComponentInParent<NavMeshAgent>() && thrownAgents.Add(col.gameObject.GetComponentInParent<NavMeshAgent>()))
+			NavMeshAgent _agent=col.gameObject.GetComponentInParent<NavMeshAgent>();
+			if(_agent && thrownAgents.Add(_agent))
 			{
-				NavMeshAgent _agent=col.gameObject.GetComponentInParent<NavMeshAgent>();
 				_agent.enabled=false;
 				if(!_agent.gameObject.GetComponent<Rigidbody>())
 				{
