@@ -136,7 +136,7 @@ public class HostageControll : MonoBehaviour
 	{
 		if(hostageType==HostageType.Run)
 		{
-			Vector3 newVec = (isAttacked && curWayPointAttack ? curWayPointAttack : curWayPoint).position;
+			Vector3 newVec = TargetWaypoint().position;
 			var distAmt = Vector3.Distance(newVec, myTransform.position);
 			if (distAmt < pickNextDestDist && !isNextPointAssigned)
 			{
@@ -187,9 +187,17 @@ public class HostageControll : MonoBehaviour
 			agent.speed = 0;
 		}
 		yield return new WaitForSeconds(WaitonTarget);
-		TravelToPoint((isAttacked && curWayPointAttack ? curWayPointAttack : curWayPoint).position);
+		TravelToPoint(TargetWaypoint().position);
 	}
 	
+	/// <summary>
+	/// The waypoint being walked to: the attack waypoint once one is picked, else the patrol one.
+	/// </summary>
+	Transform TargetWaypoint()
+	{
+		return isAttacked && curWayPointAttack ? curWayPointAttack : curWayPoint;
+	}
+
 	/// <summary>
 	/// Ping-pongs along the list: forward to the end, then backward to index 0, e.g. 0,1,2,1,0,1.
 	/// A single waypoint is kept; index -1 (no attack waypoint yet) starts at index 0.
